@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class CynotorMonoBehaviour : MonoBehaviour
+{
+    protected TickCounter tickCounter;
+    protected ResourcesCenter resourcesCenter;
+    /// <summary>
+    /// Runs in Awake so every subclass is subscribed to ticks before any Start; a scene without a
+    /// TickCounter simply never ticks.
+    /// </summary>
+    protected void Awake()
+    {
+        tickCounter = FindObjectOfType<TickCounter>();
+        if (tickCounter != null)
+        {
+            tickCounter.onTick += OnTick;
+        }
+
+        resourcesCenter = FindObjectOfType<ResourcesCenter>();
+    }
+
+    protected virtual void OnTick()
+    {
+        
+    }
+}
