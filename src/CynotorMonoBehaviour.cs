@@ -19,6 +19,17 @@ public class CynotorMonoBehaviour : MonoBehaviour
         resourcesCenter = FindObjectOfType<ResourcesCenter>();
     }
 
+    /// <summary>
+    /// A destroyed object leaves the tick, so a removed creature no longer breathes.
+    /// </summary>
+    protected void OnDestroy()
+    {
+        if (tickCounter != null)
+        {
+            tickCounter.onTick -= OnTick;
+        }
+    }
+
     protected virtual void OnTick()
     {
         

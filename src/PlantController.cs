@@ -195,11 +195,10 @@ public class PlantController : CynotorMonoBehaviour
     {
         int numberOfHousingBeforeChange = currentLevel.numberOfHousing;
 
-        // Reports the old level's sprite name with the new one-based level number, before the
-        // index moves on.
-        onLevelChanged?.Invoke(currentLevel.spriteName, currentLevelIndex + 1);
         currentLevelIndex += 1;
         currentLevel = plantData.levels[currentLevelIndex];
+        // Reports the new level's sprite name with its one-based level number.
+        onLevelChanged?.Invoke(currentLevel.spriteName, currentLevelIndex + 1);
 
         // Housing changes by the difference only, e.g. going from 2 to 5 spawns 3 more creatures.
         resourcesCenter.AddRemoveHousing(currentLevel.numberOfHousing - numberOfHousingBeforeChange);

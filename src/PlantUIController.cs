@@ -65,6 +65,6 @@ public class PlantUIController : MonoBehaviour
     {
         // The XP bar is hidden from the second level on.
         if (level >= 2) xpNode?.SetActive(false);
-        print("-----Should suppose to change plantImage here with the image called " + imageName + "-----");
+        plantImage.sprite = Resources.Load<Sprite>(imageName);
     }
 }
