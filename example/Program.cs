@@ -92,7 +92,7 @@ public static class Program
     static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
     {
         var g = new GameObject(name);
-        g.transform.SetParent(parent, false);
+        g.transform.SetParent(parent);
         g.transform.localPosition = new Vector3(x, y, z);
         return g;
     }
