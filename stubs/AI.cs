@@ -11,7 +11,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position;
-        public bool hit;
     }
 
     public static class NavMesh
@@ -27,8 +26,8 @@ namespace UnityEngine.AI
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             var p = Nearest(sourcePosition);
-            hit = new NavMeshHit { position = p, hit = Vector3.Distance(p, sourcePosition) <= maxDistance };
-            return hit.hit;
+            hit = new NavMeshHit { position = p };
+            return Vector3.Distance(p, sourcePosition) <= maxDistance;
         }
 
         internal static Vector3 Nearest(Vector3 p)

@@ -54,7 +54,7 @@ namespace UnityEngine
         public Collider collider;
     }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { Ignore }
 
     public struct LayerMask
     {
