@@ -135,9 +135,9 @@ public class LivingCreature : CynotorMonoBehaviour
     {
         var t = NavMesh.CalculateTriangulation();
 
-        // Length - 3 keeps first + 2 inside the index array; picks a point inside one navmesh
-        // triangle by two lerps.
-        int first = Random.Range(0, t.indices.Length - 3);
+        // first is the start of one whole navmesh triangle, any of them; picks a point inside it
+        // by two lerps.
+        int first = Random.Range(0, t.indices.Length / 3) * 3;
         Vector3 point = Vector3.Lerp(t.vertices[t.indices[first]], t.vertices[t.indices[first + 1]], Random.value);
         Vector3 randomPoint = Vector3.Lerp(point, t.vertices[t.indices[first + 2]], Random.value);
 

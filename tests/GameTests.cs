@@ -172,6 +172,8 @@ public class GameTests
         Assert.Equal(new[] { 2f, 2f, 2f }, at[0][..3]);
         Assert.Equal(0, at[1][1]);
         Assert.NotEqual(at[1][..3], at[2][..3]);
+        // It walked towards the navmesh's second triangle (x > z), which is picked as often as the first.
+        Assert.True(at[2][0] > at[2][2], Lines(output, "LivingCreature(Clone) at")[2]);
     }
 
     [Fact]
