@@ -33,8 +33,8 @@ public class SeedPlacementChecker : MonoBehaviour
     private void Start()
     {
         mat_ = renderer_.material;
-        // The inverted value is used as the raycast layer mask.
-        groundLayer_ = ~LayerMask.NameToLayer("Ground");
+        // The Ground layer's bit is the raycast layer mask.
+        groundLayer_ = 1 << LayerMask.NameToLayer("Ground");
 
         mat_.SetColor("_Color", approveColor_);
     }
