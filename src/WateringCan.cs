@@ -187,10 +187,11 @@ public class WateringCan : MonoBehaviour
     {
         while (currentWaterAmount_ > 0f)
         {
-            currentWaterAmount_ -= waterPerUnit_;
-            // Clamps at zero, though the last drop still carries the full waterPerUnit.
+            // The last drop carries only what is left.
+            float waterInDrop = Mathf.Clamp(waterPerUnit_, 0, currentWaterAmount_);
+            currentWaterAmount_ -= waterInDrop;
             currentWaterAmount_ = Mathf.Clamp(currentWaterAmount_, 0, maximumWaterAmount_);
-            EmitWaterUnit(waterPerUnit_);
+            EmitWaterUnit(waterInDrop);
 
             EmitWaterVisual();
 
