@@ -43,8 +43,8 @@ public class ResourcesCenter : MonoBehaviour
     public void AddOxygen(float amount)
     {
         oxygenLevel += amount;
-        // Every call made while oxygen stays negative starts another EndingFlow coroutine.
-        if (oxygenLevel < 0)
+        // Only the first call below zero starts EndingFlow; the game-over screen is up from then.
+        if (oxygenLevel < 0 && !gameOverScreen.activeSelf)
         {
             StartCoroutine("EndingFlow");
             print("Game ended, not enough life energy");
@@ -83,8 +83,11 @@ public class ResourcesCenter : MonoBehaviour
         for(int i = 0; i < amount; i++)
         {
             LivingCreature livingCreature = livingCreatures.Pop();
-            // A destroyed creature compares equal to null in Unity, so Die is skipped for it.
-            livingCreature?.Die();
+            // Unity's == null is true for a destroyed creature, which ?. would not see, so Die is skipped for it.
+            if (livingCreature != null)
+            {
+                livingCreature.Die();
+            }
         }
         spiritsCounter.text = livingCreatures.Count.ToString();
     }
